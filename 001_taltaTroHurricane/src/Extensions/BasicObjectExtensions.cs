@@ -1,0 +1,117 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+
+namespace taltaTro.Hurricane.Extensions
+{
+    public static class BasicObjectExtensions
+    {
+        public static T ChangeType<T>(this object value, CultureInfo cultureInfo = null)
+        {
+            if (value == null)
+            {
+                return default;
+            }
+
+            return (T)value.ChangeType(typeof(T), cultureInfo);
+        }
+
+        /// <summary>
+        ///     change the object type
+        /// </summary>
+        public static object ChangeType(this object value, Type targetType, CultureInfo cultureInfo = null)
+        {
+            var conversionType = targetType;
+            if (value == null)
+            {
+                return null;
+            }
+
+            if (value is string)
+            {
+                if (conversionType == typeof(Guid))
+                {
+                    // The conversion recurses once more with a Guid value, which then takes the
+                    // value-type path.
+                    return new Guid(Convert.ToString(value, cultureInfo)).ChangeType(targetType, cultureInfo);
+                }
+
+                // An empty string converts to null for any non-string target, so a value type
+                // unboxes to its default in ChangeType<T>.
+                if ((string)value == string.Empty && conversionType != typeof(string))
+                {
+                    return ((object)null).ChangeType(targetType, cultureInfo);
+                }
+            }
+            else if (targetType == typeof(string))
+            {
+                return Convert.ToString(value, cultureInfo).ChangeType(targetType, cultureInfo);
+            }
+
+            var typeInfo = conversionType.GetTypeInfo();
+            if (typeInfo.IsGenericType && conversionType.GetGenericTypeDefinition() == typeof(Nullable<>))
+            {
+                conversionType = Nullable.GetUnderlyingType(conversionType);
+            }
+
+            // The IConvertible test is on the Type object itself, so it never holds. Only non-enum
+            // value types reach Convert.ChangeType.
+            if (conversionType is IConvertible || typeInfo.IsValueType && !typeInfo.IsEnum)
+            {
+                return Convert.ChangeType(value, conversionType, cultureInfo);
+            }
+
+            // Enums and reference types are returned unconverted.
+            return value;
+        }
+
+        /// <summary>
+        ///     copies all rw properties to a target instance
+        /// </summary>
+        public static T CopyPropertiesTo<T>(this object instance)
+        {
+            // Any failure, including T having no public parameterless constructor, returns
+            // default.
+            try
+            {
+                var targetObject = Activator.CreateInstance(typeof(T));
+
+                return (T)instance.CopyPropertiesTo(targetObject);
+            }
+            catch (Exception)
+            {
+                return default;
+            }
+        }
+
+        /// <summary>
+        ///     copies all rw properties to a target object
+        /// </summary>
+        public static object CopyPropertiesTo(this object instance, object targetObject)
+        {
+            try
+            {
+                var propertyInfos = instance.GetType().GetTypeInfo().GetProperties();
+                foreach (var propertyInfo in propertyInfos)
+                {
+                    if (propertyInfo.CanWrite &&
+                        !targetObject.GetType().GetTypeInfo().GetProperties().All(x => x.Name.ToLower() != propertyInfo.Name.ToLower()))
+                    {
+                        var sourceValue = propertyInfo.GetValue(instance, null);
+
+                        targetObject.GetType().GetTypeInfo()
+                                    .GetProperty(propertyInfo.Name)
+                                    .SetValue(targetObject, sourceValue, null);
+                    }
+                }
+
+                return targetObject;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,127 @@
+using System;
+namespace taltaTro.Hurricane.IO.Annotations
+{
+    [AttributeUsage(
+    AttributeTargets.All,
+    AllowMultiple = false, Inherited = true)]
+    public sealed class LocalizationRequiredAttribute : Attribute
+    {
+        public LocalizationRequiredAttribute() : this(true)
+        { }
+
+        public LocalizationRequiredAttribute(bool required)
+        {
+            Required = required;
+        }
+
+        [UsedImplicitly]
+        public bool Required { get; private set; }
+
+        public override bool Equals(object obj)
+        {
+            var attribute = obj as LocalizationRequiredAttribute;
+            return attribute != null && attribute.Required == Required;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+    }
+
+    [AttributeUsage(
+        AttributeTargets.Constructor | AttributeTargets.Method,
+        AllowMultiple = false, Inherited = true)]
+    public sealed class StringFormatMethodAttribute : Attribute
+    {
+        public StringFormatMethodAttribute(string formatParameterName)
+        {
+            FormatParameterName = formatParameterName;
+        }
+
+        [UsedImplicitly]
+        public string FormatParameterName { get; private set; }
+    }
+
+    [AttributeUsage(
+        AttributeTargets.Parameter,
+        AllowMultiple = false, Inherited = true)]
+    public sealed class InvokerParameterNameAttribute : Attribute
+    { }
+
+    [AttributeUsage(
+        AttributeTargets.Class,
+        AllowMultiple = true, Inherited = true)]
+    [BaseTypeRequired(typeof(Attribute))]
+    public sealed class BaseTypeRequiredAttribute : Attribute
+    {
+        public BaseTypeRequiredAttribute(Type baseType)
+        {
+            BaseTypes = new[] { baseType };
+        }
+
+        public Type[] BaseTypes { get; private set; }
+    }
+
+    [MeansImplicitUse]
+    public sealed class PublicAPIAttribute : Attribute
+    {
+        public PublicAPIAttribute()
+        { }
+
+        public PublicAPIAttribute(string comment)
+        { }
+    }
+
+    [AttributeUsage(AttributeTargets.Parameter, Inherited = true)]
+    public sealed class InstantHandleAttribute : Attribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Method, Inherited = true)]
+    public sealed class PureAttribute : Attribute
+    { }
+
+    // ASP.NET MVC attributes
+
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public sealed class AspMvcMasterAttribute : Attribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public sealed class AspMvcModelTypeAttribute : Attribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter)]
+    public sealed class AspMvcPartialViewAttribute : PathReferenceAttribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
+    public sealed class AspMvcSupressViewErrorAttribute : Attribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public sealed class AspMvcDisplayTemplateAttribute : Attribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public sealed class AspMvcEditorTemplateAttribute : Attribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter)]
+    public sealed class AspMvcViewAttribute : PathReferenceAttribute
+    { }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Parameter)]
+    public sealed class AspMvcActionSelectorAttribute : Attribute
+    { }
+
+    // Razor attributes
+    /// <summary>
+    /// Razor attribute. Indicates that a parameter or a method is a Razor section.
+    /// Use this attribute for custom wrappers similar to
+    /// <c>System.Web.WebPages.WebPageBase.RenderSection(String)</c>
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter, Inherited = true)]
+    public sealed class RazorSectionAttribute : Attribute
+    { }
+}

@@ -1,0 +1,14 @@
+namespace taltaTro.Hurricane.IO.Parser
+{
+
+    public class LogFileParser : TailParser
+    {
+
+        public LogFileParser(string fileName) : base(fileName)
+        {
+
+        }
+
+    }
+
+}
