@@ -14,7 +14,9 @@ namespace taltaTro.Hurricane.Extensions
                 return default;
             }
 
-            return (T)value.ChangeType(typeof(T), cultureInfo);
+            // A null result, as from an empty string, gives the default of a value type.
+            var result = value.ChangeType(typeof(T), cultureInfo);
+            return result == null ? default : (T)result;
         }
 
         /// <summary>

@@ -16,10 +16,6 @@ namespace taltaTro.Hurricane.Extensions
             // different text on different machines.
             return Encoding.Default.GetString(data);
         }
-        public static string ToEncodedString(this byte[] data, Encoding encoding)
-        {
-            return encoding.GetString(data);
-        }
         public static string ToUTF8String(this byte[] data)
         {
             return Encoding.UTF8.GetString(data);

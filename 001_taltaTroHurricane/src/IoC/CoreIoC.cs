@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using taltaTro.Hurricane.Attributes;
 
-namespace taltaTro.Hurricane.IoC
+namespace taltaTro.Hurricane.InversionOfControl
 {
     /// <summary>
     /// Basic IoC"Container"
@@ -163,9 +163,9 @@ namespace taltaTro.Hurricane.IoC
                     return default(T);
                 }
                 T instance;
-                // Unkown is resolved like MultiInstance, giving a new object each time.
+                // Default is resolved like MultiInstance, giving a new object each time.
                 if (result.InstanceType == InstanceType.MultiInstance ||
-                    result.InstanceType == InstanceType.Unkown)
+                    result.InstanceType == InstanceType.Default)
                 {
 
                     instance = CreateInstance<T>(result);
@@ -234,16 +234,4 @@ namespace taltaTro.Hurricane.IoC
             return (T)Activator.CreateInstance(result.Implementation, parameterType);
         }
     }
-
-    internal class IocItem
-    {
-        public Type BaseType { get; set; }
-        public Type Implementation { get; set; }
-        public InstanceType InstanceType { get; set; }
-        public object Instance { get; set; }
-        public bool HasParameterlessCtor { get; set; }
-
-    }
-
-
 }
