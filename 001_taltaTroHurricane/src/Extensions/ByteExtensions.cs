@@ -1,11 +1,14 @@
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace taltaTro.Hurricane.Extensions
 {
     /// <summary>
-    /// Byte-to-text helpers; each one decodes with a single fixed encoding and adds no handling of
-    /// its own.
+    /// Byte-to-text helpers, each decoding with a single fixed encoding, and GZip and checksum
+    /// helpers.
     /// </summary>
     public static class ByteExtensions
     {
@@ -45,6 +48,35 @@ namespace taltaTro.Hurricane.Extensions
             // The bytes are first read as ANSI text; Base64 characters are ASCII, so any ANSI code
             // page reads them the same way.
             return Convert.FromBase64String(data.ToStringStream());
+        }
+        public static byte[] Compress(this byte[] data)
+        {
+            using (var output = new MemoryStream())
+            {
+                // The GZip stream has to be closed before the output holds the whole frame.
+                using (var gzip = new GZipStream(output, CompressionMode.Compress))
+                {
+                    gzip.Write(data, 0, data.Length);
+                }
+                return output.ToArray();
+            }
+        }
+        public static byte[] Decompress(this byte[] data)
+        {
+            using (var gzip = new GZipStream(data.ToStream(), CompressionMode.Decompress))
+            using (var output = new MemoryStream())
+            {
+                gzip.CopyTo(output);
+                return output.ToArray();
+            }
+        }
+        public static string GetChecksum(this byte[] data)
+        {
+            // Text, so two checksums compare by value with ==.
+            using (var sha = SHA256.Create())
+            {
+                return BitConverter.ToString(sha.ComputeHash(data));
+            }
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using JetBrains.Annotations;
+
 namespace taltaTro.Hurricane.IO.Annotations
 {
     [AttributeUsage(

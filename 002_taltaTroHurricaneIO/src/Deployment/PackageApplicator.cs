@@ -8,7 +8,7 @@ using taltaTro.Hurricane.IO.Deployment.EventArgs;
 namespace taltaTro.Hurricane.IO.Deployment
 {
 
-    [DefaultImplementationOf(InstanceType = InstanceType.Transient, Type = typeof(IPackageApplicator))]
+    [DefaultImplementationOf(InstanceType = InstanceType.MultiInstance, Type = typeof(IPackageApplicator))]
     public class PackageApplicator : IPackageApplicator
     {
 

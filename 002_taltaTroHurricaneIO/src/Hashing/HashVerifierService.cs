@@ -125,8 +125,6 @@ namespace taltaTro.Hurricane.IO.Hashing
 
             List<CompareData> result = data.ToList();
 
-            data.Clear();
-
             return result;
         }
 

@@ -30,7 +30,7 @@ namespace taltaTro.Hurricane.IO.Deployment.Marshalling
     {
       // String lengths come from GetStringLength, which counts Encoding.Unicode bytes, so the map
       // must use the same encoding.
-      Encoding(Encoding.Unicode);
+      Encoding(System.Text.Encoding.Unicode);
 
       var offset = startIndex;
       // The field order below is the on-disk layout; reordering breaks compatibility with existing

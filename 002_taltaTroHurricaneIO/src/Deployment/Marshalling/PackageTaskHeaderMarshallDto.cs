@@ -33,7 +33,7 @@ namespace taltaTro.Hurricane.IO.Deployment.Marshalling
     {
       // Must match the encoding GetStringLength uses, or the stored lengths will not match the
       // string bytes.
-      Encoding(Encoding.Unicode);
+      Encoding(System.Text.Encoding.Unicode);
 
       var offset = startIndex;
       // Size is the header length excluding Data; the reader takes it as the number of bytes to
