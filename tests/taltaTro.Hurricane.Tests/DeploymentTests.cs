@@ -182,5 +182,17 @@ namespace taltaTro.Hurricane.Tests
             var expectedPath = Path.GetDirectoryName(typeof(PackageApplicator).Assembly.Location);
             Assert.Equal(new[] { expectedPath, "hello" }, File.ReadAllLines(output));
         }
+
+        [Fact]
+        public void PatchExampleLeavesTheTargetEqualToTheModifiedTree()
+        {
+            var example = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PatchExample.exe");
+
+            Assert.Equal(0, AppDomain.CurrentDomain.ExecuteAssembly(example, new[] { _basePath, _modifiedPath, _targetPath }));
+            Assert.False(_folder.Exists("target/only-base.txt"));
+            Assert.Equal("new nested", _folder.Read("target/sub/nested.txt"));
+            Assert.Equal("modified log", _folder.Read("target/ignored.log"));
+            Assert.Equal(2, AppDomain.CurrentDomain.ExecuteAssembly(example, new[] { _basePath }));
+        }
     }
 }
