@@ -142,6 +142,18 @@ namespace taltaTro.Hurricane.Tests
         }
 
         [Fact]
+        public void PackageWrittenOverALongerPackageReadsBackOnlyItsOwnTasks()
+        {
+            WritePackage(
+                new PackageTask { FileName = "/old1.txt", Operation = PackageTaskOperation.Delete },
+                new PackageTask { FileName = "/old2.txt", Operation = PackageTaskOperation.Delete });
+
+            WritePackage(new PackageTask { FileName = "/new1.txt", Operation = PackageTaskOperation.Delete });
+
+            Assert.Equal(new[] { "/new1.txt" }, new PackageReader(_packageFile).PackageContainer.Tasks.Select(x => x.FileName));
+        }
+
+        [Fact]
         public void TaskLeavingTheTargetRaisesErrorAndThrowsUnlessDontThrow()
         {
             WritePackage(

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using taltaTro.Hurricane.Extensions;
 using taltaTro.Hurricane.InterOp.Marshalling;
 using taltaTro.Hurricane.IO.Deployment.Marshalling;
@@ -99,8 +100,9 @@ namespace taltaTro.Hurricane.IO.Deployment
 
       var data = Marshaller.GetData<PackageContainerHeaderMarshallDtoMap, PackageContainerHeaderMarshallDto>(containerHeader);
 
-      // Written at offset 0; with OpenWrite, a file longer than the new package keeps its old
-      // trailing bytes.
+      // The chunks are written in place, so the file is emptied before the header goes to offset 0:
+      // nothing of an earlier, longer package stays past the new one's end.
+      File.Create(PackageFilePath).Dispose();
       return WriteFileChunk(0, data);
     }
   }
