@@ -6,8 +6,8 @@ namespace taltaTro.Hurricane
     public static class CultureContext
     {
         /// <summary>
-        /// Wraps the action so it shares the generic path, including its behaviour of swallowing
-        /// exceptions and restoring the captured cultures.
+        /// Wraps the action so it shares the generic path, including its restoring of the captured
+        /// cultures before an exception of the action reaches the caller.
         /// </summary>
         public static void Execute(Action action, CultureInfo targetCulture, CultureInfo originCulture = null)
         {
@@ -40,8 +40,7 @@ namespace taltaTro.Hurricane
                     CultureInfo.CurrentUICulture = targetCulture;
                 }
 
-                // Any exception thrown by the action is caught below, so a caller cannot tell a
-                // failure apart from a result equal to default(T).
+                // An exception thrown by the action is rethrown below, once the cultures are reset.
                 var result = action();
 
                 // reset culture
@@ -52,13 +51,12 @@ namespace taltaTro.Hurricane
             }
             catch
             {
+                // reset culture
+                CultureInfo.CurrentCulture = currentCulture;
+                CultureInfo.CurrentUICulture = uiCulture;
+
+                throw;
             }
-
-            // reset culture
-            CultureInfo.CurrentCulture = currentCulture;
-            CultureInfo.CurrentUICulture = uiCulture;
-
-            return default;
         }
     }
 }

@@ -40,8 +40,11 @@ namespace taltaTro.Hurricane
             _getMethodInfo = _coreIocTypeInfo.GetMethod(nameof(Get));
 
             // Setting this in the static constructor scans every loaded assembly the first time
-            // IoC is touched, and hooks later assembly loads.
+            // IoC is touched, and hooks later assembly loads. IgnoreErrors can't be set before
+            // this first scan, so an assembly that fails to scan is skipped here.
+            IgnoreErrors = true;
             AutoScanEnabled = true;
+            IgnoreErrors = false;
         }
 
         /// <summary>
@@ -254,9 +257,8 @@ namespace taltaTro.Hurricane
             for (var i = 0; i < ctorParameters.Length; i++)
             {
                 var p = ctorParameters[i];
-                // A parameter is looked up by its type's BaseType when it has one. For a class
-                // parameter derived from object, that means object is looked up.
-                var pInstance = GetByType(p.ParameterType.GetTypeInfo().BaseType ?? p.ParameterType);
+                // A parameter is looked up by its own type.
+                var pInstance = GetByType(p.ParameterType);
                 if (pInstance != null)
                 {
                     parametersForCtor[i] = pInstance;

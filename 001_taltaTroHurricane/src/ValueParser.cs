@@ -71,8 +71,6 @@ namespace taltaTro.Hurricane
         /// </summary>
         public static T TryParse<T>(string input, IFormatProvider formatProvider = null)
         {
-            // Exceptions thrown by the parse method, or by the Convert.ChangeType fallback, still
-            // reach the caller.
             var result = TryParse(input, typeof(T), formatProvider);
             if (result == null)
             {
@@ -104,8 +102,15 @@ namespace taltaTro.Hurricane
                 var underlyingParseMethod = GetParseMethod(Nullable.GetUnderlyingType(targetType));
                 if (underlyingParseMethod != null)
                 {
-                    // The nullable path calls Parse, not TryParse, so malformed input throws here.
-                    return underlyingParseMethod.Invoke(null, GetParameters(input, null, format));
+                    // The nullable path calls Parse, not TryParse, so malformed input gives null.
+                    try
+                    {
+                        return underlyingParseMethod.Invoke(null, GetParameters(input, null, format));
+                    }
+                    catch (TargetInvocationException)
+                    {
+                        return null;
+                    }
                 }
 
                 // nullable type with no parse method? -> exit
@@ -136,7 +141,15 @@ namespace taltaTro.Hurricane
                 return parameterlist[3];
             }
 
-            return Convert.ChangeType(input, targetType, format);
+            // Text that is not in the type's format gives the type's default.
+            try
+            {
+                return Convert.ChangeType(input, targetType, format);
+            }
+            catch (FormatException)
+            {
+                return GetDefaultValue(targetType);
+            }
         }
 
         private static NumberStyles GetNumberStyles(Type targetType)
@@ -158,7 +171,9 @@ namespace taltaTro.Hurricane
         /// </summary>
         public static T Parse<T>(string input, IFormatProvider formatProvider = null, params object[] parameters)
         {
-            return (T)Parse(input, typeof(T), formatProvider, parameters);
+            // Blank input parses to null, which gives the default of a value type.
+            var result = Parse(input, typeof(T), formatProvider, parameters);
+            return result == null ? default : (T)result;
         }
 
         /// <summary>

@@ -31,6 +31,16 @@ namespace taltaTro.Hurricane.Tests
         public IDependency Dependency { get; }
     }
 
+    public class Owner
+    {
+        public Owner(Dependency dependency)
+        {
+            Dependency = dependency;
+        }
+
+        public Dependency Dependency { get; }
+    }
+
     public class Orphan
     {
         public Orphan(IUnregistered unregistered) { }
@@ -55,6 +65,8 @@ namespace taltaTro.Hurricane.Tests
             var instance = new Dependency();
             IoC.Register<Dependency>(instance);
             Assert.Same(instance, IoC.Get<Dependency>());
+            IoC.Register<Owner, Owner>(InstanceType.MultiInstance);
+            Assert.Same(instance, IoC.Get<Owner>().Dependency);
 
             IoC.Register<IDependency, Dependency>(InstanceType.MultiInstance);
             IoC.Register<Consumer, Consumer>(InstanceType.Singleton);
@@ -85,6 +97,11 @@ namespace taltaTro.Hurricane.Tests
             Assert.IsType<MarkedService>(CoreIoC.Required<IMarkedService>());
             Assert.NotSame(CoreIoC.Get<IMarkedService>(), CoreIoC.Get<IMarkedService>());
             Assert.Throws<InvalidOperationException>(() => CoreIoC.Required<IUnregistered>());
+
+            var instance = new Dependency();
+            CoreIoC.Register<Dependency>(instance);
+            CoreIoC.Register<Owner, Owner>(InstanceType.MultiInstance);
+            Assert.Same(instance, CoreIoC.Get<Owner>().Dependency);
         }
     }
 }

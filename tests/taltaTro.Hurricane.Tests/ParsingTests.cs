@@ -34,6 +34,8 @@ namespace taltaTro.Hurricane.Tests
             Assert.Equal(0, "1.5".TryParseTo<int>(CultureInfo.InvariantCulture));
             Assert.Equal(1.5, "1.5".TryParseTo<double>(CultureInfo.InvariantCulture));
             Assert.Equal(3, "3".TryParseTo<int>());
+            Assert.Null(ValueParser.TryParse<int?>("abc"));
+            Assert.False("maybe".TryParseTo<bool>());
         }
 
         [Fact]
@@ -46,7 +48,7 @@ namespace taltaTro.Hurricane.Tests
             Assert.Equal("de-DE", name);
             Assert.Equal(before, CultureInfo.CurrentCulture);
 
-            CultureContext.Execute(() => throw new InvalidOperationException(), German);
+            Assert.Throws<InvalidOperationException>(() => CultureContext.Execute(() => throw new InvalidOperationException(), German));
             Assert.Equal(before, CultureInfo.CurrentCulture);
             Assert.Equal(uiBefore, CultureInfo.CurrentUICulture);
         }

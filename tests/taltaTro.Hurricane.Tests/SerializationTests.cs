@@ -25,6 +25,8 @@ namespace taltaTro.Hurricane.Tests
     {
         public string Name { get; set; }
         public int Count { get; set; }
+        public string label { get; set; }
+        public int Fixed { get; set; }
     }
 
     public class Target
@@ -32,6 +34,8 @@ namespace taltaTro.Hurricane.Tests
         public string Name { get; set; }
         public int Count { get; set; }
         public string Extra { get; set; }
+        public string Label { get; set; }
+        public int Fixed => 1;
     }
 
     public class SerializationTests
@@ -75,14 +79,16 @@ namespace taltaTro.Hurricane.Tests
             Assert.Null("".ChangeType<int?>());
             Assert.Equal(0, "".ChangeType<int>());
             Assert.Equal("12", 12.ChangeType<string>());
+            Assert.Equal(DayOfWeek.Friday, "Friday".ChangeType<DayOfWeek>());
         }
 
         [Fact]
         public void CopyPropertiesToCopiesMatchingProperties()
         {
-            var target = new Source { Name = "n", Count = 3 }.CopyPropertiesTo<Target>();
+            var target = new Source { Name = "n", Count = 3, label = "l", Fixed = 2 }.CopyPropertiesTo<Target>();
 
             Assert.Equal("n", target.Name);
+            Assert.Equal("l", target.Label);
             Assert.Equal(3, target.Count);
             Assert.Null(target.Extra);
         }

@@ -95,6 +95,8 @@ namespace taltaTro.Hurricane.Tests
             using (var stream = new BufferedStream(new MemoryStream(data)))
             {
                 Assert.Equal(data, stream.ToBytes());
+                stream.Position = 2;
+                Assert.Equal(data, stream.ToBytes());
             }
         }
 

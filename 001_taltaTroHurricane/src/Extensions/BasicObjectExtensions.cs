@@ -57,6 +57,12 @@ namespace taltaTro.Hurricane.Extensions
                 conversionType = Nullable.GetUnderlyingType(conversionType);
             }
 
+            // Enums convert from their names or from their underlying numbers.
+            if (conversionType.GetTypeInfo().IsEnum)
+            {
+                return value is string name ? Enum.Parse(conversionType, name) : Enum.ToObject(conversionType, value);
+            }
+
             // The IConvertible test is on the Type object itself, so it never holds. Only non-enum
             // value types reach Convert.ChangeType.
             if (conversionType is IConvertible || typeInfo.IsValueType && !typeInfo.IsEnum)
@@ -64,7 +70,7 @@ namespace taltaTro.Hurricane.Extensions
                 return Convert.ChangeType(value, conversionType, cultureInfo);
             }
 
-            // Enums and reference types are returned unconverted.
+            // Reference types are returned unconverted.
             return value;
         }
 
@@ -97,14 +103,15 @@ namespace taltaTro.Hurricane.Extensions
                 var propertyInfos = instance.GetType().GetTypeInfo().GetProperties();
                 foreach (var propertyInfo in propertyInfos)
                 {
-                    if (propertyInfo.CanWrite &&
-                        !targetObject.GetType().GetTypeInfo().GetProperties().All(x => x.Name.ToLower() != propertyInfo.Name.ToLower()))
+                    // The target property is matched by name without regard to case, and has to be
+                    // writable too.
+                    var targetProperty = targetObject.GetType().GetTypeInfo().GetProperties()
+                                                     .FirstOrDefault(x => x.Name.ToLower() == propertyInfo.Name.ToLower());
+                    if (propertyInfo.CanWrite && targetProperty != null && targetProperty.CanWrite)
                     {
                         var sourceValue = propertyInfo.GetValue(instance, null);
 
-                        targetObject.GetType().GetTypeInfo()
-                                    .GetProperty(propertyInfo.Name)
-                                    .SetValue(targetObject, sourceValue, null);
+                        targetProperty.SetValue(targetObject, sourceValue, null);
                     }
                 }
 

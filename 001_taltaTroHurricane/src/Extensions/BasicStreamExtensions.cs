@@ -11,10 +11,15 @@ namespace taltaTro.Hurricane.Extensions
                 return ((MemoryStream)stream).ToArray();
             }
 
-            // Reads from the current position, and a single Read call may return fewer bytes than
-            // the length.
+            // Reads the whole stream, as ToArray does, and Read is called until every byte is in.
             var result = new byte[stream.Length];
-            stream.Read(result, 0, result.Length);
+            stream.Position = 0;
+            var offset = 0;
+            int read;
+            while (offset < result.Length && (read = stream.Read(result, offset, result.Length - offset)) > 0)
+            {
+                offset += read;
+            }
 
             return result;
         }

@@ -215,10 +215,8 @@ namespace taltaTro.Hurricane.InversionOfControl
             {
                 var parameterInfo = parameterInfos[i];
 
-                // Parameters are resolved by the parameter type's base type when it has one,
-                // falling back to the parameter type itself; interfaces have no base type, so they
-                // resolve by their own type.
-                var resultOfParameterResolve = GetByType(parameterInfo.ParameterType.GetTypeInfo().BaseType ?? parameterInfo.ParameterType);
+                // Parameters are resolved by the parameter's own type.
+                var resultOfParameterResolve = GetByType(parameterInfo.ParameterType);
                 // A missing dependency always fails here, because a null parameter would otherwise
                 // reach the constructor.
                 if (resultOfParameterResolve != null)
