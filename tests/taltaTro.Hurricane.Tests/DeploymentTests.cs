@@ -95,6 +95,9 @@ namespace taltaTro.Hurricane.Tests
                     (Name("sub/nested.txt"), PackageTaskOperation.Create)
                 },
                 container.Tasks.Select(x => (x.FileName, x.Operation)).OrderBy(x => x.FileName, StringComparer.Ordinal));
+
+            new PackageWriter(_packageFile).Write(new PackageContainer { Header = { Title = "Short", Version = new Version(2, 1) } });
+            Assert.Equal(new Version(2, 1), new PackageReader(_packageFile).PackageContainer.Header.Version);
         }
 
         [Fact]

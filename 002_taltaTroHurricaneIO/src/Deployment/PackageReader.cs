@@ -197,12 +197,17 @@ namespace taltaTro.Hurricane.IO.Deployment
 
       packageContainer.Header.Description = marshallDto.Description;
       packageContainer.Header.Title = marshallDto.Title;
+      // A version written without build or revision parts holds -1 for them.
       packageContainer.Header.Version =
-        new Version(
-          marshallDto.MajorVersion,
-          marshallDto.MinorVersion,
-          marshallDto.BuildVersion,
-          marshallDto.RevisionVersion);
+        marshallDto.BuildVersion < 0
+          ? new Version(marshallDto.MajorVersion, marshallDto.MinorVersion)
+          : marshallDto.RevisionVersion < 0
+            ? new Version(marshallDto.MajorVersion, marshallDto.MinorVersion, marshallDto.BuildVersion)
+            : new Version(
+              marshallDto.MajorVersion,
+              marshallDto.MinorVersion,
+              marshallDto.BuildVersion,
+              marshallDto.RevisionVersion);
 
       // The header length doubles as the file offset of the first task record.
       return length;

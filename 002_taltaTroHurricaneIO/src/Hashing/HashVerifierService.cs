@@ -35,6 +35,7 @@ namespace taltaTro.Hurricane.IO.Hashing
             int total = @files.Length;
             int count = 0;
             int highestCount = 0;
+            object progressLock = new object();
 
             Parallel.ForEach(@files, file =>
             {
@@ -46,15 +47,20 @@ namespace taltaTro.Hurricane.IO.Hashing
 
                 dict.AddOrUpdate(file, hash, (fileKey, hashValue) => hash);
 
-                count++;
-
-                if (count > highestCount)
-                    highestCount = count;
-
-                this.OnProgress?.Invoke(this, new ProgessEventArgs
+                // The body runs on several threads at once, so the counters and the event are
+                // taken one thread at a time.
+                lock (progressLock)
                 {
-                    Current = highestCount, Total = total
-                });
+                    count++;
+
+                    if (count > highestCount)
+                        highestCount = count;
+
+                    this.OnProgress?.Invoke(this, new ProgessEventArgs
+                    {
+                        Current = highestCount, Total = total
+                    });
+                }
             });
 
             HashSet<HashData> hashData = new HashSet<HashData>();
@@ -73,7 +79,8 @@ namespace taltaTro.Hurricane.IO.Hashing
                 return false;
             foreach (string exclusion in exclusions)
             {
-                if (fileName.Contains(exclusion))
+                // File names are lower-cased, so the exclusions are too.
+                if (fileName.Contains(exclusion.ToLower()))
                     return true;
             }
 
@@ -103,6 +110,7 @@ namespace taltaTro.Hurricane.IO.Hashing
             int total = currentHashData.Count;
             int count = 0;
             int highestCount = 0;
+            object progressLock = new object();
 
             Parallel.ForEach(currentHashData, hashData =>
             {
@@ -112,15 +120,20 @@ namespace taltaTro.Hurricane.IO.Hashing
                 if (targetHashDataDict.TryGetValue(hashData.File, out byte[] storedHash))
                     data.Add(!storedHash.SequenceEqual(hashData.Hash) ? new CompareData { File = hashData.File, Type = FileModificationType.Modified } : new CompareData { File = hashData.File, Type = FileModificationType.Equal });
 
-                count++;
-
-                if (count > highestCount)
-                    highestCount = count;
-
-                this.OnProgress?.Invoke(this, new ProgessEventArgs
+                // The body runs on several threads at once, so the counters and the event are
+                // taken one thread at a time.
+                lock (progressLock)
                 {
-                    Current = highestCount, Total = total
-                });
+                    count++;
+
+                    if (count > highestCount)
+                        highestCount = count;
+
+                    this.OnProgress?.Invoke(this, new ProgessEventArgs
+                    {
+                        Current = highestCount, Total = total
+                    });
+                }
             });
 
             List<CompareData> result = data.ToList();

@@ -7,7 +7,7 @@ using taltaTro.Hurricane.Extensions;
 namespace taltaTro.Hurricane.IO.Parser
 {
 
-    public class TailParser
+    public class TailParser : IDisposable
     {
 
         public delegate void Change(byte[] buffer, string text);
@@ -32,7 +32,7 @@ namespace taltaTro.Hurricane.IO.Parser
 
         private void Initialize()
         {
-            string folderPath = Path.GetDirectoryName(this._fileName);
+            string folderPath = Path.GetDirectoryName(Path.GetFullPath(this._fileName));
 
             if (folderPath != null) this._fileSystemWatcher = new FileSystemWatcher(folderPath);
 
@@ -60,7 +60,8 @@ namespace taltaTro.Hurricane.IO.Parser
                 fs.Position = this._lastPosition;
                 fs.Read(buffer, 0, buffer.Length);
 
-                this._lastPosition = fs.Length;
+                // Bytes appended since the buffer was sized are left for the next change.
+                this._lastPosition = fs.Position;
 
                 this.OnChange?.Invoke(buffer, buffer.ToEncodedString(Encoding.GetEncoding(1252)));
             }
@@ -73,6 +74,12 @@ namespace taltaTro.Hurricane.IO.Parser
 
             using (FileStream fs = new FileStream(this._fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 return fs.Length;
+        }
+
+        /// <summary>Stops watching the file and releases the watcher.</summary>
+        public void Dispose()
+        {
+            this._fileSystemWatcher.Dispose();
         }
 
     }
