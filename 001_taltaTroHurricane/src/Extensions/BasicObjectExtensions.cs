@@ -65,7 +65,7 @@ namespace taltaTro.Hurricane.Extensions
 
             // The IConvertible test is on the Type object itself, so it never holds. Only non-enum
             // value types reach Convert.ChangeType.
-            if (conversionType is IConvertible || typeInfo.IsValueType && !typeInfo.IsEnum)
+            if (conversionType is IConvertible || typeInfo.IsValueType)
             {
                 return Convert.ChangeType(value, conversionType, cultureInfo);
             }
