@@ -48,7 +48,12 @@ namespace taltaTro.Hurricane.Tests
                 var changed = new ManualResetEventSlim();
                 parser.OnChange += (bytes, text) => changed.Set();
 
-                File.WriteAllText(file, "short");
+                // Cut in one step: a rewrite would empty the file first, and the watcher could
+                // then see it grow.
+                using (var stream = new FileStream(file, FileMode.Open))
+                {
+                    stream.SetLength(5);
+                }
 
                 Assert.False(changed.Wait(3000));
                 parser.IsEnabled = false;
