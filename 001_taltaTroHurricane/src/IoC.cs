@@ -17,7 +17,7 @@ namespace taltaTro.Hurricane
         private static bool _autoScanEnabled;
 
         private static readonly MethodInfo _getMethodInfo;
-        private static readonly TypeInfo _coreIocTypeInfo;
+        private static readonly TypeInfo _iocTypeInfo;
 
         /// <summary>
         ///     Determines whether the AutoScan is enabled, AutoScan scans every new assembly loaded into the current appdomain
@@ -34,10 +34,10 @@ namespace taltaTro.Hurricane
 
         static IoC()
         {
-            _coreIocTypeInfo = typeof(IoC).GetTypeInfo();
+            _iocTypeInfo = typeof(IoC).GetTypeInfo();
             // Cached so GetByType can close Get<T> over a runtime type without looking the method
             // up again.
-            _getMethodInfo = _coreIocTypeInfo.GetMethod(nameof(Get));
+            _getMethodInfo = _iocTypeInfo.GetMethod(nameof(Get));
 
             // Setting this in the static constructor scans every loaded assembly the first time
             // IoC is touched, and hooks later assembly loads. IgnoreErrors can't be set before

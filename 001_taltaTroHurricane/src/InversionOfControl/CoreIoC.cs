@@ -209,7 +209,7 @@ namespace taltaTro.Hurricane.InversionOfControl
             }
 
             var parameterInfos = ctor.GetParameters();
-            var parameterType = new object[parameterInfos.Length];
+            var parameterValues = new object[parameterInfos.Length];
 
             for (var i = 0; i < parameterInfos.Length; i++)
             {
@@ -221,7 +221,7 @@ namespace taltaTro.Hurricane.InversionOfControl
                 // reach the constructor.
                 if (resultOfParameterResolve != null)
                 {
-                    parameterType[i] = resultOfParameterResolve;
+                    parameterValues[i] = resultOfParameterResolve;
                 }
                 else
                 {
@@ -229,7 +229,7 @@ namespace taltaTro.Hurricane.InversionOfControl
                 }
             }
             
-            return (T)Activator.CreateInstance(result.Implementation, parameterType);
+            return (T)Activator.CreateInstance(result.Implementation, parameterValues);
         }
     }
 }

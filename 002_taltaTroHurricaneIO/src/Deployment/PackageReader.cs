@@ -100,32 +100,32 @@ namespace taltaTro.Hurricane.IO.Deployment
       lock (PadLock)
       {
         long readSize = 0;
-        using (var inForStream = File.Open(PackageFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+        using (var inputStream = File.Open(PackageFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
         {
-          inForStream.Position = tocItem.StartPosition;
+          inputStream.Position = tocItem.StartPosition;
           // FileMode.CreateNew throws if the target already exists, so callers must remove an
           // existing file first.
-          using (var toForStream = File.Open(fileName, FileMode.CreateNew, FileAccess.Write, FileShare.Read))
+          using (var outputStream = File.Open(fileName, FileMode.CreateNew, FileAccess.Write, FileShare.Read))
           {
             // Copies in 1024-byte chunks; a 2500-byte entry gives two full chunks and a final
             // 452-byte chunk that ends the method.
-            while (inForStream.Position < tocItem.StartPosition + tocItem.Size)
+            while (inputStream.Position < tocItem.StartPosition + tocItem.Size)
             {
               var left = tocItem.Size - readSize;
               if (left < 1024) //-- end of file stream
               {
                 var bi = new byte[left];
-                inForStream.Read(bi, 0, bi.Length);
-                toForStream.Write(bi, 0, bi.Length);
-                toForStream.Flush();
+                inputStream.Read(bi, 0, bi.Length);
+                outputStream.Write(bi, 0, bi.Length);
+                outputStream.Flush();
 
                 return;
               }
 
               var b = new byte[1024];
-              inForStream.Read(b, 0, b.Length);
-              toForStream.Write(b, 0, b.Length);
-              toForStream.Flush();
+              inputStream.Read(b, 0, b.Length);
+              outputStream.Write(b, 0, b.Length);
+              outputStream.Flush();
 
               readSize += 1024;
             }
@@ -139,22 +139,22 @@ namespace taltaTro.Hurricane.IO.Deployment
       var tableOfContent = new List<PackageTableOfContentItem>();
       while (readerPosition < FileSize)
       {
-        var dummy = 0L;
+        var dataPosition = 0L;
         // Every task record starts with its own Size as a long, read first to know how many bytes
         // the header spans.
-        var length = BitConverter.ToInt64(ReadFileChunk(readerPosition, sizeof(long), ref dummy), 0);
+        var length = BitConverter.ToInt64(ReadFileChunk(readerPosition, sizeof(long), ref dataPosition), 0);
         // A length shorter than the length field itself, or one running past the end of the file,
         // stops the scan and keeps the tasks read so far instead of throwing.
         if (length < sizeof(long) || FileSize - readerPosition < length) break;
 
         // The map skips the data block on unmarshal, so only the header part is decoded here;
-        // dummy now points at the first data byte.
+        // dataPosition now points at the first data byte.
         var packageTaskHeader =
           Marshaller.GetInstance<PackageTaskHeaderMarshallDtoMap, PackageTaskHeaderMarshallDto>(
-            ReadFileChunk(readerPosition, length, ref dummy), 0);
+            ReadFileChunk(readerPosition, length, ref dataPosition), 0);
 
         // A negative data length or one larger than the bytes left in the file also ends the scan.
-        if (packageTaskHeader.DataLength < 0 || FileSize - dummy < packageTaskHeader.DataLength) break;
+        if (packageTaskHeader.DataLength < 0 || FileSize - dataPosition < packageTaskHeader.DataLength) break;
 
         var task = new PackageTask
         {
@@ -168,7 +168,7 @@ namespace taltaTro.Hurricane.IO.Deployment
         PackageTableOfContentItem tocItem = new PackageTableOfContentItem
         {
           Task = task,
-          StartPosition = dummy,
+          StartPosition = dataPosition,
           Size = packageTaskHeader.DataLength,
           IsCompressed = packageTaskHeader.IsCompressed
         };
@@ -177,7 +177,7 @@ namespace taltaTro.Hurricane.IO.Deployment
         tableOfContent.Add(tocItem);
 
         // The next record starts right after this task's data block.
-        readerPosition = dummy + packageTaskHeader.DataLength;
+        readerPosition = dataPosition + packageTaskHeader.DataLength;
       }
 
       return tableOfContent;

@@ -27,17 +27,17 @@ namespace taltaTro.Hurricane.IO.Hashing
         public HashSet<HashData> CreateHashData(string path, List<string> exclusions = null)
         {
 
-            string[] @files = Directory.GetFiles(path, "*.*", SearchOption.AllDirectories);
-            @files = @files.Select(x => x.Replace(path, string.Empty).ToLower()).ToArray();
+            string[] files = Directory.GetFiles(path, "*.*", SearchOption.AllDirectories);
+            files = files.Select(x => x.Replace(path, string.Empty).ToLower()).ToArray();
 
             ConcurrentDictionary<string, byte[]> dict = new ConcurrentDictionary<string, byte[]>();
 
-            int total = @files.Length;
+            int total = files.Length;
             int count = 0;
             int highestCount = 0;
             object progressLock = new object();
 
-            Parallel.ForEach(@files, file =>
+            Parallel.ForEach(files, file =>
             {
                 if (this.IsFiltered(file, exclusions))
                     return;
