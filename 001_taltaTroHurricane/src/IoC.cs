@@ -212,7 +212,7 @@ namespace taltaTro.Hurricane
 
                 T instance;
                 if (result.InstanceType == InstanceType.MultiInstance ||
-                    result.InstanceType == 0) // default is multi instance
+                    result.InstanceType == InstanceType.Default) // default is multi instance
                 {
                     instance = CreateInstance<T>(result);
                 }
