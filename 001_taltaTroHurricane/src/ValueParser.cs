@@ -123,18 +123,8 @@ namespace taltaTro.Hurricane
                 var defaultValue = GetDefaultValue(targetType);
                 // Argument order matches TryParse(string, NumberStyles, IFormatProvider, out T).
                 // Index 3 is the out slot, which reflection writes back into the array.
-                var parameterlist = new List<object> { input, GetNumberStyles(targetType), format, defaultValue }
-                    .ToArray();
-
-                var typeInfo = targetType.GetTypeInfo();
-                if (typeInfo.BaseType != null && typeInfo.BaseType == typeof(ValueType))
-                {
-                    tryParseMethod.Invoke(null, parameterlist);
-                }
-                else
-                {
-                    tryParseMethod.Invoke(null, parameterlist);
-                }
+                var parameterlist = new object[] { input, GetNumberStyles(targetType), format, defaultValue };
+                tryParseMethod.Invoke(null, parameterlist);
 
                 // When parsing fails, the out value is left as the type's default, for example 0
                 // for int.

@@ -42,9 +42,8 @@ namespace taltaTro.Hurricane.Extensions
 
             var result = new byte[newSize];
             Array.Copy(data, result, Math.Min(data.Length, result.Length));
-            data = result;
 
-            return data;
+            return result;
         }
 
         public static string ToEncodedString(this byte[] data, Encoding encoding = null)

@@ -9,10 +9,10 @@ namespace taltaTro.Hurricane.Extensions
         /// The last slice holds the remainder. For example, 600 items with size 254 give 254, 254,
         /// 92. A sliceSize of zero or less never terminates.
         /// </summary>
-        public static System.Collections.Generic.List<System.Collections.Generic.List<T>> Split<T>(this System.Collections.Generic.List<T> items,
+        public static List<List<T>> Split<T>(this List<T> items,
             int sliceSize = 254)
         {
-            var list = new System.Collections.Generic.List<System.Collections.Generic.List<T>>();
+            var list = new List<List<T>>();
 
             for (var i = 0; i < items.Count; i += sliceSize)
             {

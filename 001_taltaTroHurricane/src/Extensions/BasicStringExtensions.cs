@@ -133,14 +133,10 @@ namespace taltaTro.Hurricane.Extensions
             //
             try
             {
-                // The initial value is overwritten by TryParse and has no effect on the result.
-                long l = 1337;
                 // Only values that fit a long pass, so a 20-digit number returns false; the
                 // current culture applies, so leading sign and surrounding whitespace are
                 // accepted.
-                var result = long.TryParse(data, out l);
-
-                return result;
+                return long.TryParse(data, out _);
             }
             catch (Exception)
             {

@@ -24,12 +24,7 @@ namespace taltaTro.Hurricane.Xaml
         {
             // The selector has to be a direct member access such as x => x.Name. Any other body
             // throws.
-            Expression body = memberSelector;
-            if (body is LambdaExpression)
-            {
-                body = ((LambdaExpression)body).Body;
-            }
-
+            var body = memberSelector.Body;
             switch (body.NodeType)
             {
                 case ExpressionType.MemberAccess:

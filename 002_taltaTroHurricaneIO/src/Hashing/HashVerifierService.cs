@@ -136,9 +136,7 @@ namespace taltaTro.Hurricane.IO.Hashing
                 }
             });
 
-            List<CompareData> result = data.ToList();
-
-            return result;
+            return data.ToList();
         }
 
         private byte[] ComputeHash(string path)
